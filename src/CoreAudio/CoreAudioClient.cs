@@ -251,10 +251,6 @@ namespace EvtaZa.CoreAudio
 		    // query exclusive mode.
 		    var result = _internal.IsFormatSupported(AUDCLNT_SHAREMODE.SHARED, format, out closestMatch);
 		    
-            // Whatever the native call put in closestMatch is overwritten with the input format
-            // itself, or with null if the input is not a WaveFormatExtensible.
-            closestMatch = format as WaveFormatExtensible;
-		    
             // 0 means the format is supported as given. 1 means it is not, and the endpoint
             // suggested an alternative.
             if (result == 0)

@@ -10,6 +10,7 @@ namespace EvtaZa.Interop
     /// </summary>
     internal sealed class OwnedVolumeController : IVolumeController, IDisposable
     {
+        private static readonly LogCategory Logger = new LogCategory( "OwnedVolumeController" );
         private IDisposable m_owner;
         private IVolumeController m_controller;
 

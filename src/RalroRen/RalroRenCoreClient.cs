@@ -3,6 +3,7 @@ using EvtaZa.Common.Interfaces;
 using EvtaZa.CoreAudio;
 using EvtaZa.CoreAudio.Devices;
 using EvtaZa.CoreAudio.Interfaces;
+using EvtaZa.Interop;
 using EvtaZa.RalroRen.Helpers;
 using EvtaZa.RalroRen.Interfaces;
 using EvtaZa.RalroRen.Structures;
@@ -131,7 +132,7 @@ namespace EvtaZa.RalroRen
 			{
 				// CreateDeviceInfo throws on a failing HRESULT from the device. This second try
 				// keeps that failure from escaping into the notification callback.
-				deviceInfo = this.CreateDeviceInfo(device, role, flow, state);
+				deviceInfo = CreateDeviceInfo(device, role, flow, state);
 			}
 			catch (Exception ex)
 			{
@@ -172,7 +173,7 @@ namespace EvtaZa.RalroRen
 			AudioDeviceInfo deviceInfo = null;
 			try
 			{
-				deviceInfo = this.CreateDeviceInfo(device);
+				deviceInfo = CreateDeviceInfo(device);
 			}
 			catch (Exception ex)
 			{
@@ -400,8 +401,8 @@ namespace EvtaZa.RalroRen
             CoreDevice device = new CoreDevice();
             device.Initialize(deviceInfo.DeviceID);
 
-            var endpointVolume = new DeviceEndpointVolume(device.AudioEndpointVolume, true);
-            var controller = new DeviceVolumeController(device, endpointVolume);
+            var endpointVolume = new EndpointVolumeController(device.AudioEndpointVolume, true);
+            var controller = new OwnedVolumeController(device, endpointVolume);
             return controller;
         }
 
@@ -416,8 +417,8 @@ namespace EvtaZa.RalroRen
             device.Initialize(deviceInfo.DeviceID);
 
             //session volume
-            var audioVolume = new SessionAudioVolume(device.SessionManager.GetSimpleAudioVolume(Guid.Empty, 0), true);
-            var controller = new DeviceVolumeController(device, audioVolume);
+            var audioVolume = new SessionVolumeController(device.SessionManager.GetSimpleAudioVolume(Guid.Empty, 0), true);
+            var controller = new OwnedVolumeController(device, audioVolume);
             return controller;
         }
 

@@ -1,0 +1,9 @@
+namespace EvtaZa.RalroRen.Interfaces
+{
+	/// <summary>
+	/// Another name of ICurseDeviceClient.
+	/// </summary>
+	public interface IDordeNorClient : ICurseDeviceClient
+	{
+	}
+}
