@@ -3,7 +3,6 @@ using Curse.Logging;
 using EvtaZa.Common;
 using EvtaZa.Common.Interfaces;
 using EvtaZa.RalroRen.Interfaces;
-using Curse.Common.Native;
 using EvtaZa.MediaFoundation;
 using EvtaZa.CoreAudio.Capture;
 
@@ -183,10 +182,9 @@ namespace EvtaZa.RalroRen
         /// </summary>
         public Common.Structures.WaveFormat WaveFormat
         {
-            // This returns the device format, not the converted output format.
             get
             {
-                return m_deviceInitializer.WaveFormat;
+                return m_waveFormat;
             }
             // Setting this changes only the manager. The buffer, resampler and byte counts set up
             // in Initialize stay as they were.

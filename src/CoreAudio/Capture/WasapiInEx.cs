@@ -12,6 +12,12 @@ namespace EvtaZa.CoreAudio.Capture
         /// </summary>
         private readonly AudioDeviceInfo deviceInfo;
 
+        public WasapiInEx(AudioDeviceInfo deviceInfo, Int32 latency, Common.Structures.WaveFormat outputFormat = null)
+            : base(deviceInfo.DeviceID, latency, outputFormat)
+        {
+            this.deviceInfo = deviceInfo;
+        }
+
         public String DeviceID
         {
            get

@@ -16,6 +16,12 @@ namespace EvtaZa.CoreAudio.Render
 		private IWaveProvider sourceProvider;
 		private readonly int latency;
 		private MFResampler resampler;
+		public WasapiOutEx(AudioDeviceInfo deviceInfo, int latency)
+			: base(deviceInfo.DeviceID, latency)
+		{
+			this.deviceInfo = deviceInfo;
+			this.latency = latency;
+		}
 		public override void InitializePlayback(IWaveProvider waveProvider)
 		{
 			sourceProvider = waveProvider;
