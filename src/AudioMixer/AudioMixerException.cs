@@ -7,6 +7,21 @@ namespace EvtaZa.AudioMixer
 	/// </summary>
 	public class AudioMixerException : Exception
 	{
+		#region Constructors
+
+		/// <summary>
+		/// Parameterized Constructor
+		/// </summary>
+		/// <param name="result">Result of the failing winmm call</param>
+		/// <param name="nativeCallName">Name of the failing winmm call</param>
+		public AudioMixerException(MMResult result, string nativeCallName)
+			: base(Message(result, nativeCallName))
+		{
+			NativeAudioMixerResult = result;
+			NativeAudioMixerCallName = nativeCallName;
+		}
+		#endregion
+
 		#region Public Properties
 
 		/// <summary>
