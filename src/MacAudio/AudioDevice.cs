@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using MonoMac.CoreAudio;
-using MonoMac.CoreMedia;
-using MonoMac.ObjCRuntime;
 using MonoMac.Foundation;
 using System.Runtime.InteropServices;
 

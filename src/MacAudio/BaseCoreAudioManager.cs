@@ -1,4 +1,4 @@
-using Dratavo.Logging;
+using Curse.Logging;
 using EvtaZa.Common;
 using EvtaZa.Common.Interfaces;
 using EvtaZa.Common.Structures;
@@ -58,7 +58,7 @@ namespace EvtaZa.MacAudio
 		protected static extern AudioUnitStatus AudioUnitSetProperty(IntPtr inUnit, AudioUnitPropertyIDType inID, AudioUnitScopeType inScope, uint inElement, ref uint inData, uint inDataSize);
 
 		[DllImport("/System/Library/Frameworks/CoreAudio.framework/CoreAudio", EntryPoint = "AudioObjectSetPropertyData")]
-		protected extern static AudioUnitStatus AudioObjectSetPropertyData(uint outputDevice, IntPtr addr, uint inQualifierDataSize, IntPtr inQualifierData, uint ioDataSize, uint inData);
+		protected extern static AudioUnitStatus AudioObjectSetPropertyData(uint outputDevice, IntPtr addr, uint inQualifierDataSize, IntPtr inQualifierData, uint ioDataSize, ref uint inData);
 
 		/// <summary>
 		/// These overloads share one entry point and differ only in the value type: uint for IDs,
@@ -185,7 +185,7 @@ namespace EvtaZa.MacAudio
 					Marshal.StructureToPtr(address, addressPtr, false);
 					try
 					{
-						AudioUnitStatus setDataSourceResult = AudioObjectSetPropertyData(deviceID, addressPtr, 0, IntPtr.Zero, sizeof(uint), dataSourceID);
+						AudioUnitStatus setDataSourceResult = AudioObjectSetPropertyData(deviceID, addressPtr, 0, IntPtr.Zero, sizeof(uint), ref dataSourceID);
 						// A failed data source change only logs a warning, and the new ID is
 						// recorded anyway.
 						if (setDataSourceResult != AudioUnitStatus.NoError)

@@ -36,6 +36,38 @@ namespace EvtaZa.MacAudio
         private bool _inputDeviceMonitorThreadRunning;
         private readonly CircularBuffer _captureBuffer;
         private bool _needToSetSkewValue;
+        private IntPtr _converterInputBuffer;
+
+        /// <summary>
+        /// Captures from device, or from the system default input when device is null, and
+        /// delivers audio in format in 1280-byte packets.
+        /// </summary>
+        public CIAudioInputManager(CoreAudioDevice device, EvtaZa.Common.Structures.WaveFormat format)
+            : base(CoreAudioCommon.FOURCC("dIn "), CoreAudioCommon.kAudioDevicePropertyScopeInput, format)
+        {
+            _audioUnit = new AudioUnit(AudioComponent.FindComponent(AudioTypeOutput.HAL));
+            _audioUnit.SetEnableIO(true, AudioUnitScopeType.Input, InputBus);
+            _audioUnit.SetEnableIO(false, AudioUnitScopeType.Output, OutputBus);
+            SetToSelectedDevice(device);
+
+            _audioStreamFormat = GetAudioStreamFormat();
+            _audioUnit.SetInputCallback(InputCallback, AudioUnitScopeType.Global, InputBus);
+            _audioUnit.Initialize();
+
+            // One second at the highest rate that UpdateInputDeviceSampleRate tries.
+            _captureBuffer = new CircularBuffer(96000 * _audioStreamFormat.BytesPerFrame);
+            _bufferFromAudioUnit = new byte[_downsampledOutputPacketSizeBytes];
+
+            _inputAudioConverter = AudioConverter.Create(_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, InputBus), _audioStreamFormat);
+            _inputAudioConverter.InputData += new AudioConverterComplexInputData(AudioConverterProvideComplexData);
+            SetDownsamplingQualityOnAudioConverter();
+
+            WaveFormat = format;
+
+            _inputDeviceMonitorThreadRunning = true;
+            _deviceMonitorThread = new Thread(DownsampleMonitor) { IsBackground = true };
+            _deviceMonitorThread.Start();
+        }
 
         public void ResetRecordingTime()
         {
@@ -71,12 +103,12 @@ namespace EvtaZa.MacAudio
                 Console.WriteLine("Input hardware skew: " + skewMilliseconds);
                 if (SkewCalcuated != null)
                 {
-                    SkewCalcuated(this, new SkewCalcuatedEventArgs(0));
+                    SkewCalcuated(this, new SkewCalcuatedEventArgs(skewMilliseconds));
                 }
-            }
 
-            if (CaptureStarted != null)
-                CaptureStarted(this, new CaptureStartedEventArgs());
+                if (CaptureStarted != null)
+                    CaptureStarted(this, new CaptureStartedEventArgs());
+            }
 
             // The handler is copied to a local so an unsubscribe between the null check and the
             // call cannot leave a null delegate.
@@ -505,7 +537,8 @@ namespace EvtaZa.MacAudio
             // outputPacketSize goes in as capacity and comes back as the amount produced. Input is
             // pulled through AudioConverterProvideComplexData.
             var err = _inputAudioConverter.FillComplexBuffer(ref outputPacketSize, audioBuffers, null);
-            Marshal.FreeHGlobal(outputPtr);
+            Marshal.FreeHGlobal(_converterInputBuffer);
+            _converterInputBuffer = IntPtr.Zero;
 
             if (outputPacketSize > 0)
             {
@@ -514,6 +547,7 @@ namespace EvtaZa.MacAudio
                 Marshal.Copy(audioBuffers[0].Data, retBuffer, 0, _downsampledOutputPacketSizeBytes);
                 DataReady(retBuffer, retBuffer.Length);
             }
+            Marshal.FreeHGlobal(outputPtr);
             audioBuffers.Dispose();
         }
 
@@ -547,7 +581,10 @@ namespace EvtaZa.MacAudio
                 // Reports the bytes actually read back to the converter.
                 numberDataPackets = read;
 
-                Marshal.FreeHGlobal(buffer);
+                // The converter reads the buffer after this returns; it is freed on the next call
+                // or once FillComplexBuffer returns.
+                Marshal.FreeHGlobal(_converterInputBuffer);
+                _converterInputBuffer = buffer;
 
                 return AudioConverterError.None;
             }

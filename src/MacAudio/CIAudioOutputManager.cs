@@ -7,7 +7,6 @@ using EvtaZa.Common.Structures;
 using MonoMac.AudioToolbox;
 using MonoMac.AudioUnit;
 using MonoMac.Foundation;
-using MonoMac.ObjCRuntime;
 
 namespace EvtaZa.MacAudio
 {
@@ -21,6 +20,24 @@ namespace EvtaZa.MacAudio
         private readonly byte[] _scratchBuffer;
         private EvtaZa.Common.Structures.WaveFormat _waveFormat;
         private IWaveProvider _waveProvider;
+
+        /// <summary>
+        /// Plays audio in format on device, or on the system default output when device is null.
+        /// </summary>
+        public CIAudioOutputManager(CoreAudioDevice device, EvtaZa.Common.Structures.WaveFormat format)
+            : base(CoreAudioCommon.FOURCC("dOut"), CoreAudioCommon.kAudioDevicePropertyScopeOutput, format)
+        {
+            _audioUnit = new AudioUnit(AudioComponent.FindComponent(AudioTypeOutput.HAL));
+            _audioStreamFormat = GetAudioStreamFormat();
+            _audioUnit.SetAudioFormat(_audioStreamFormat, AudioUnitScopeType.Input, OutputBus);
+            _audioUnit.SetRenderCallback(AudioUnitOutputRender, AudioUnitScopeType.Input, OutputBus);
+            SetToSelectedDevice(device);
+            _audioUnit.Initialize();
+
+            // A second of audio, read from the provider 100 ms at a time.
+            _waveBuffer = new CircularBuffer(format.AverageBytesPerSecond);
+            _scratchBuffer = new byte[format.AverageBytesPerSecond / 10];
+        }
 
         #region IWavePlayer implementation
 
@@ -103,7 +120,7 @@ namespace EvtaZa.MacAudio
             {
                 return 0;
             }
-            _waveBuffer.Write(_scratchBuffer, 0, _scratchBuffer.Length);
+            _waveBuffer.Write(_scratchBuffer, 0, read);
 
             return read;
         }

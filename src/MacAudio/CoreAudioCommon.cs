@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using MonoMac.CoreAudio;
-using MonoMac.CoreMedia;
-using MonoMac.ObjCRuntime;
 using MonoMac.Foundation;
 
 namespace EvtaZa.MacAudio
@@ -46,14 +43,12 @@ namespace EvtaZa.MacAudio
 		public static String ToFOURCC(UInt32 value)
 		{
 			// Bytes are read most significant first, mirroring FOURCC, and each char holds a value
-			// from 0 to 255. The fifth slot holds '\0' and stays part of the string, so the result
-			// is five characters long.
-			char[] fourChars = new char[5];
+			// from 0 to 255.
+			char[] fourChars = new char[4];
 			fourChars[0] = (char)((value >> 24) & 0xFF);
 			fourChars[1] = (char)((value >> 16) & 0xFF);
 			fourChars[2] = (char)((value >> 8) & 0xFF);
 			fourChars[3] = (char)(value & 0xFF);
-			fourChars[4] = '\0';
 
 			return new String(fourChars);
 		}

@@ -1,7 +1,4 @@
 using System;
-using MonoMac.CoreAudio;
-using MonoMac.CoreMedia;
-using MonoMac.ObjCRuntime;
 using MonoMac.Foundation;
 
 namespace EvtaZa.MacAudio
