@@ -51,6 +51,7 @@ namespace EvtaZa.MacAudio
             SetToSelectedDevice(device);
 
             _audioStreamFormat = GetAudioStreamFormat();
+            _audioUnit.SetAudioFormat(_audioStreamFormat, AudioUnitScopeType.Output, InputBus);
             _audioUnit.SetInputCallback(InputCallback, AudioUnitScopeType.Global, InputBus);
             _audioUnit.Initialize();
 
@@ -145,6 +146,8 @@ namespace EvtaZa.MacAudio
                 _deviceMonitorThread.Abort();
                 _audioUnit.Dispose();
                 _inputAudioConverter.Dispose();
+                Marshal.FreeHGlobal(_converterInputBuffer);
+                _converterInputBuffer = IntPtr.Zero;
                 _inputAudioConverter.InputData -= new AudioConverterComplexInputData(AudioConverterProvideComplexData);
                 RestoreSampleRate();
             }
@@ -537,8 +540,6 @@ namespace EvtaZa.MacAudio
             // outputPacketSize goes in as capacity and comes back as the amount produced. Input is
             // pulled through AudioConverterProvideComplexData.
             var err = _inputAudioConverter.FillComplexBuffer(ref outputPacketSize, audioBuffers, null);
-            Marshal.FreeHGlobal(_converterInputBuffer);
-            _converterInputBuffer = IntPtr.Zero;
 
             if (outputPacketSize > 0)
             {
@@ -581,8 +582,8 @@ namespace EvtaZa.MacAudio
                 // Reports the bytes actually read back to the converter.
                 numberDataPackets = read;
 
-                // The converter reads the buffer after this returns; it is freed on the next call
-                // or once FillComplexBuffer returns.
+                // The converter may read the buffer on a later FillComplexBuffer; it is freed on
+                // the next call, or in Dispose once the converter is disposed.
                 Marshal.FreeHGlobal(_converterInputBuffer);
                 _converterInputBuffer = buffer;
 

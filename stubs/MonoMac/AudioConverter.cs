@@ -1,8 +1,9 @@
 // Stand-in for MonoMac.AudioToolbox.AudioConverter (the MonoMac binding): converts interleaved
 // 16-bit signed integer PCM from one sample rate to another with NAudio's WdlResampler. Like
-// Core Audio's converter it counts in packets, pulls its input through InputData, and never reads
-// or writes past a buffer's DataByteSize.
+// Core Audio's converter it counts in packets, pulls its input through InputData, keeps input it
+// did not use for the next call, and never reads or writes past a buffer's DataByteSize.
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using NAudio.Dsp;
 
@@ -15,6 +16,8 @@ namespace MonoMac.AudioToolbox
 		private readonly AudioStreamBasicDescription _output;
 		private readonly WdlResampler _resampler = new WdlResampler();
 		private float[] _samples = new float[0];
+		/// <summary>Input samples supplied but not yet used; later calls use them first.</summary>
+		private readonly Queue<short> _unused = new Queue<short>();
 
 		private AudioConverter(AudioStreamBasicDescription sourceFormat, AudioStreamBasicDescription destinationFormat)
 		{
@@ -59,22 +62,31 @@ namespace MonoMac.AudioToolbox
 			AudioConverterError error = AudioConverterError.None;
 			while (have < needed && error == AudioConverterError.None)
 			{
-				int packets = needed - have;
-				var data = new AudioBuffers(1);
-				AudioStreamPacketDescription[] descriptions = null;
-				error = InputData(ref packets, data, ref descriptions);
-				packets = Math.Min(Math.Min(packets, needed - have), data[0].DataByteSize / CurrentInputStreamDescription.BytesPerPacket);
-				if (packets <= 0)
+				if (_unused.Count == 0)
 				{
-					break;
+					int packets = needed - have;
+					var data = new AudioBuffers(1);
+					AudioStreamPacketDescription[] descriptions = null;
+					error = InputData(ref packets, data, ref descriptions);
+					packets = Math.Min(packets, data[0].DataByteSize / CurrentInputStreamDescription.BytesPerPacket);
+					if (packets <= 0)
+					{
+						break;
+					}
+					var pcm = new short[packets * channels];
+					Marshal.Copy(data[0].Data, pcm, 0, pcm.Length);
+					foreach (short sample in pcm)
+					{
+						_unused.Enqueue(sample);
+					}
 				}
-				var pcm = new short[packets * channels];
-				Marshal.Copy(data[0].Data, pcm, 0, pcm.Length);
-				for (int i = 0; i < pcm.Length; i++)
+				for (; have < needed && _unused.Count > 0; have++)
 				{
-					input[inputOffset + have * channels + i] = pcm[i] / 32768f;
+					for (int c = 0; c < channels; c++)
+					{
+						input[inputOffset + have * channels + c] = _unused.Dequeue() / 32768f;
+					}
 				}
-				have += packets;
 			}
 
 			if (_samples.Length < wanted * channels)

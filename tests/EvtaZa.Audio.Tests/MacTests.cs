@@ -34,13 +34,16 @@ namespace EvtaZa.Audio.Tests
 
 		private static readonly WaveFormat Format = new WaveFormat(16000, 16, 1);
 
-		[Fact]
-		public void CaptureSwitchesTheDeviceRateAndDeliversTheToneInPackets()
+		[Theory]
+		[InlineData(101u, 1)]
+		[InlineData(102u, 2)]
+		public void CaptureSwitchesTheDeviceRateAndDeliversTheToneInPackets(uint device, int channels)
 		{
-			standin_add_device(101, 8000, new[] { 8000d, 48000d }, 2, CoreAudioCommon.FOURCC("imic"));
+			standin_add_device(device, 8000, new[] { 8000d, 48000d }, 2, CoreAudioCommon.FOURCC("imic"));
+			var format = new WaveFormat(16000, 16, channels);
 			var packets = new List<byte[]>();
 			int started = 0, skew = 0;
-			using (var manager = new CIAudioInputManager(new CoreAudioDevice(EAudioDeviceType.EAudioDeviceType_Input, 101), Format))
+			using (var manager = new CIAudioInputManager(new CoreAudioDevice(EAudioDeviceType.EAudioDeviceType_Input, device), format))
 			{
 				IWaveIn waveIn = manager;
 				waveIn.DataAvailable += (s, e) => { lock (packets) packets.Add(e.Buffer.Take(e.BytesRecorded).ToArray()); };
@@ -48,15 +51,19 @@ namespace EvtaZa.Audio.Tests
 				waveIn.SkewCalcuated += (s, e) => skew = e.SkewMilliseconds;
 
 				waveIn.StartRecording();
-				Assert.Equal(48000, standin_nominal_rate(101));
+				Assert.Equal(48000, standin_nominal_rate(device));
 				Assert.True(SpinWait.SpinUntil(() => { lock (packets) return packets.Count >= 6; }, 5000));
 				waveIn.StopRecording();
-				Assert.Equal(8000, standin_nominal_rate(101));
+				Assert.Equal(8000, standin_nominal_rate(device));
 			}
 
 			Assert.All(packets, p => Assert.Equal(1280, p.Length));
 			byte[] joined = packets.Skip(1).Take(5).SelectMany(p => p).ToArray();
-			Assert.InRange(Tone.Frequency(joined, joined.Length, Format), 990, 1010);
+			// Channel c starts c * 2 bytes in.
+			for (int c = 0; c < channels; c++)
+			{
+				Assert.InRange(Tone.Frequency(joined.Skip(c * 2).ToArray(), joined.Length - c * 2, format), 990, 1010);
+			}
 			Assert.Equal(1, started);
 			// Four 10 ms device cycles fill the first packet; 30 ms are taken off.
 			Assert.InRange(skew, 10, 2000);
