@@ -263,12 +263,10 @@ namespace WindowsAudioStandIn
 			lock (m_lock)
 			{
 				int bytes = (int)numFramesWritten * m_format.BlockAlign;
-				var written = new byte[bytes];
-				Marshal.Copy(m_shared, written, 0, bytes);
 				int start = (m_readPosition + m_queuedFrames) % m_bufferFrames * m_format.BlockAlign;
 				int first = Math.Min(bytes, m_buffer.Length - start);
-				Array.Copy(written, 0, m_buffer, start, first);
-				Array.Copy(written, first, m_buffer, 0, bytes - first);
+				Marshal.Copy(m_shared, m_buffer, start, first);
+				Marshal.Copy(m_shared + first, m_buffer, 0, bytes - first);
 				m_queuedFrames += (int)numFramesWritten;
 			}
 			return 0;
