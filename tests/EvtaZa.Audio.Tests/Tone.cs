@@ -10,13 +10,15 @@ namespace EvtaZa.Audio.Tests
 	public class Tone : IWaveProvider
 	{
 		private readonly double m_frequency;
+		private readonly int m_framesPerRead;
 		private long m_frame;
 
-		public Tone(WaveFormat format, double frequency, int totalFrames = int.MaxValue)
+		public Tone(WaveFormat format, double frequency, int totalFrames = int.MaxValue, int framesPerRead = int.MaxValue)
 		{
 			WaveFormat = format;
 			m_frequency = frequency;
 			TotalFrames = totalFrames;
+			m_framesPerRead = framesPerRead;
 		}
 
 		public WaveFormat WaveFormat { get; private set; }
@@ -25,7 +27,7 @@ namespace EvtaZa.Audio.Tests
 
 		public int Read(byte[] buffer, int offset, int count)
 		{
-			int frames = (int)Math.Min(count / WaveFormat.BlockAlign, TotalFrames - m_frame);
+			int frames = (int)Math.Min(Math.Min(count / WaveFormat.BlockAlign, m_framesPerRead), TotalFrames - m_frame);
 			int bytes = WaveFormat.BitsPerSample / 8;
 			for (int f = 0; f < frames; f++, m_frame++)
 			{

@@ -59,6 +59,20 @@ namespace EvtaZa.Audio.Tests
 			ending.Play();
 			Assert.True(ended.WaitOne(2000));
 			Assert.Equal(PlaybackState.Stopped, ending.PlaybackState);
+
+			// A provider that gives 100 frames a read: only what it gave is played, in order.
+			long before = m_speakers.Rendered.Length;
+			var shortReads = new WasapiOutEx(Info(m_speakers), 20);
+			var done = new ManualResetEvent(false);
+			shortReads.PlaybackStopped += (s, e) => done.Set();
+			shortReads.InitializePlayback(new Tone(mix, 1000, 4800, 100));
+			shortReads.Play();
+			Assert.True(done.WaitOne(3000));
+			byte[] tone = new byte[4800 * mix.BlockAlign];
+			new Tone(mix, 1000).Read(tone, 0, tone.Length);
+			byte[] heard = m_speakers.Rendered.ToArray().Skip((int)before).ToArray();
+			Assert.InRange(heard.Length, tone.Length / 2, tone.Length);
+			Assert.Equal(tone.Take(heard.Length), heard);
 		}
 
 		[Fact]
@@ -68,6 +82,9 @@ namespace EvtaZa.Audio.Tests
 			manager.InitializePlayback(new Tone(new WaveFormat(48000, 16, 1), 1000));
 			Assert.Equal(32, manager.OutputWaveFormat.BitsPerSample);
 			Assert.Equal(2, manager.OutputWaveFormat.Channels);
+			var extensible = new CoreRenderManager(m_speakers.Id, 20);
+			extensible.InitializePlayback(new Tone(new WaveFormatExtensible(48000, 16, 1), 1000));
+			Assert.Equal(32, extensible.OutputWaveFormat.BitsPerSample);
 
 			m_speakers.AcceptsFormats = false;
 			var refused = new CoreRenderManager(m_speakers.Id, 20);

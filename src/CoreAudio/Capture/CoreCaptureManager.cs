@@ -218,6 +218,10 @@ namespace EvtaZa.CoreAudio.Capture
 			{
 				StopRecording();
 				AudioDevice.Dispose();
+				if (frameEventWaitHandle != null)
+				{
+					frameEventWaitHandle.Close();
+				}
 			}
 		}
 		~CoreCaptureManager()

@@ -183,10 +183,11 @@ namespace EvtaZa.CoreAudio.Render
 			{
 				throw new Exception("Unable to get buffer, pointer is zero");
 			}
+			int bytesRead = 0;
 			try
 			{
 				int bytesToRead = frameCount * bytesPerFrame;
-				int bytesRead = playbackProvider.Read(readBuffer, 0, bytesToRead);
+				bytesRead = playbackProvider.Read(readBuffer, 0, bytesToRead);
 				// A zero read ends the loop after this pass.
 				if (bytesRead == 0)
 				{
@@ -198,8 +199,9 @@ namespace EvtaZa.CoreAudio.Render
 			finally
 			{
 				// Every GetBuffer is paired with ReleaseBuffer, even when the read throws, so the
-				// next GetBuffer can succeed.
-				renderClient.ReleaseBufferEx((uint)frameCount, 0u);
+				// next GetBuffer can succeed. Only the frames read are released, so a short read
+				// queues no stale bytes.
+				renderClient.ReleaseBufferEx((uint)(bytesRead / bytesPerFrame), 0u);
 			}
 		}
 		public void Play()
@@ -239,11 +241,14 @@ namespace EvtaZa.CoreAudio.Render
 			// Waits at most 50 ms for the lock. Without it, the graceful wait is skipped.
 			if (Monitor.TryEnter(syncLock, 50))
 			{
+				// One event serves every Stop. It is reset before the state changes, so a thread
+				// that finishes at once still sets the event that is waited on.
+				playThreadEvent = playThreadEvent ?? new ManualResetEvent(false);
+				playThreadEvent.Reset();
 				playbackState = PlaybackState.Stopping;
 				Monitor.Exit(syncLock);
 				if (playbackState != PlaybackState.Stopped)
 				{
-					playThreadEvent = new ManualResetEvent(false);
 					if (!playThreadEvent.WaitOne(1000))
 					{
 						Logger.Warn("Failed to cleanly finish playback thread.");
@@ -418,6 +423,10 @@ namespace EvtaZa.CoreAudio.Render
 				if (device != null)
 				{
 					device.Dispose();
+				}
+				if (frameEventWaitHandle != null)
+				{
+					frameEventWaitHandle.Close();
 				}
 			}
 		}
