@@ -18,6 +18,7 @@ namespace EvtaZa.RalroRen
     {
         private Timer m_pollingTimer;
         private AudioMixerSnapshot m_currentSnapshot;
+        private bool m_disposed;
 
         public CurseDirectSoundClient()
         {
@@ -50,8 +51,22 @@ namespace EvtaZa.RalroRen
                 m_pollingTimer.Elapsed += ( d, o ) =>
                 {
                     m_pollingTimer.Stop();
-                    PollForChanges();
-                    m_pollingTimer.Start();
+                    try
+                    {
+                        PollForChanges();
+                    }
+                    finally
+                    {
+                        // A poll that throws is retried on the next tick. The lock keeps Dispose
+                        // from running between the check and Start.
+                        lock( m_pollingTimer )
+                        {
+                            if( !m_disposed )
+                            {
+                                m_pollingTimer.Start();
+                            }
+                        }
+                    }
                 };
                 m_pollingTimer.Start();
             }
@@ -285,13 +300,18 @@ namespace EvtaZa.RalroRen
         }
 
         /// <summary>
-        /// Only the timer is stopped, and only on an explicit Dispose.
+        /// Only the timer is stopped, and only on an explicit Dispose. A poll running now does not
+        /// start the timer again.
         /// </summary>
         protected virtual void Dispose( bool disposing )
         {
             if( disposing && m_pollingTimer != null )
             {
-                m_pollingTimer.Stop();
+                lock( m_pollingTimer )
+                {
+                    m_disposed = true;
+                    m_pollingTimer.Stop();
+                }
             }
         }
 

@@ -20,6 +20,7 @@ namespace EvtaZa.RalroRen
         private Timer m_pollingTimer;
         private AudioMixerClient m_mixer;
         private AudioMixerSnapshot m_currentSnapshot;
+        private bool m_disposed;
 
         public RalroRenMixerClient()
         {
@@ -50,8 +51,22 @@ namespace EvtaZa.RalroRen
                 m_pollingTimer.Elapsed += ( d, o ) =>
                 {
                     m_pollingTimer.Stop();
-                    PollForChanges();
-                    m_pollingTimer.Start();
+                    try
+                    {
+                        PollForChanges();
+                    }
+                    finally
+                    {
+                        // A poll that throws is retried on the next tick. The lock keeps Dispose
+                        // from running between the check and Start.
+                        lock( m_pollingTimer )
+                        {
+                            if( !m_disposed )
+                            {
+                                m_pollingTimer.Start();
+                            }
+                        }
+                    }
                 };
                 m_pollingTimer.Start();
             }
@@ -278,16 +293,19 @@ namespace EvtaZa.RalroRen
 
         /// <summary>
         /// Only the timer is stopped, and only on an explicit Dispose; the finalizer path does
-        /// nothing here.
+        /// nothing here. A poll running now does not start the timer again.
         /// </summary>
         protected virtual void Dispose( bool disposing )
         {
             if( disposing )
             {
-                // Enabled is false while a poll runs, so the handler's Start can follow this Stop.
-                if( m_pollingTimer != null && m_pollingTimer.Enabled )
+                if( m_pollingTimer != null )
                 {
-                    m_pollingTimer.Stop();
+                    lock( m_pollingTimer )
+                    {
+                        m_disposed = true;
+                        m_pollingTimer.Stop();
+                    }
                 }
             }
         }

@@ -88,6 +88,17 @@ namespace EvtaZa.Audio.Tests
 				standin_waveout_set_mixer(-1);
 				Thread.Sleep(400);
 				Assert.Equal(1, Count(raised));
+
+				// Polls that throw do not end the polling.
+				standin_mixer_fail("mixerGetDevCapsW", MMResult.BadDeviceId);
+				Thread.Sleep(300);
+				standin_mixer_fail(null, MMResult.NoError);
+				standin_waveout_set_mixer(second);
+				for (int i = 0; i < 50 && Count(raised) == 1; i++)
+				{
+					Thread.Sleep(50);
+				}
+				Assert.Equal(2, Count(raised));
 			}
 			finally
 			{
