@@ -168,7 +168,7 @@ namespace EvtaZa.MacAudio
 			}
 
 			// A zero data source ID means the device has none, so no data source is set.
-			if (dataSourceID != 0 && dataSourceID != _activeDataSourceID)
+			if (dataSourceID != 0)
 			{
 				AudioObjectPropertyAddress address = new AudioObjectPropertyAddress()
 				{
@@ -207,8 +207,8 @@ namespace EvtaZa.MacAudio
 
 		/// <summary>
 		/// Reads the system default of the type chosen by _coreAudioDeviceTypeID and applies it to
-		/// the input bus only. The active ID changes only on success, and the data source ID is
-		/// left as it was.
+		/// the input bus of an input-scope manager, or the output bus of an output-scope one. The
+		/// active ID changes only on success, and the data source ID is left as it was.
 		/// </summary>
 		protected virtual void SetToDefaultDevice()
 		{
@@ -238,7 +238,7 @@ namespace EvtaZa.MacAudio
 				AudioUnitStatus api_status = AudioUnitSetProperty(_audioUnit.Handle,
 				                                                  AudioUnitPropertyIDType.CurrentDevice,
 				                                                  AudioUnitScopeType.Global,
-				                                                  InputBus,
+				                                                  _coreAudioDeviceScope == CoreAudioCommon.kAudioDevicePropertyScopeInput ? InputBus : OutputBus,
 				                                                  ref DefaultDevice,
 				                                                  propSize);
 

@@ -319,7 +319,8 @@ namespace EvtaZa.MacAudio
                         Logger.Info("Getting audio input device sample rate returned an error: " + CoreAudioCommon.ToFOURCC((uint)ret));
                     }
 
-                    if (originalSampleRate != _format.SampleRate && originalSampleRate != 44100d && originalSampleRate != 48000d)
+                    // A rate that could not be read is left alone, so no bogus rate is recorded.
+                    if (ret == 0 && originalSampleRate != _format.SampleRate && originalSampleRate != 44100d && originalSampleRate != 48000d)
                     {
                         if (DevicesToReset == null)
                             DevicesToReset = new List<DeviceToReset>();
@@ -398,6 +399,8 @@ namespace EvtaZa.MacAudio
                         pAddress.mScope = CoreAudioCommon.kAudioObjectPropertyScopeInput;
                         pAddress.mElement = CoreAudioCommon.kAudioObjectPropertyElementMaster;
 
+                        // The previous device's block is freed first; finally frees the last one.
+                        Marshal.FreeHGlobal(mAddress);
                         mAddress = Marshal.AllocHGlobal(Marshal.SizeOf(pAddress));
                         if (mAddress != IntPtr.Zero)
                         {

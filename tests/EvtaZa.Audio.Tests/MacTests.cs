@@ -95,6 +95,7 @@ namespace EvtaZa.Audio.Tests
 			standin_add_device(301, 44100, new[] { 44100d }, 1, imic);
 			standin_add_device(302, 48000, new[] { 48000d }, 1, CoreAudioCommon.FOURCC("ispk"));
 			standin_add_device(303, 48000, new[] { 48000d }, 1, imic);
+			standin_add_device(304, 48000, new[] { 48000d }, 1, imic);
 			standin_set_defaults(301, 302);
 
 			CoreAudioDevice input = CoreAudioDevice.DefaultInputDevice(), output = CoreAudioDevice.DefaultOutputDevice();
@@ -113,6 +114,11 @@ namespace EvtaZa.Audio.Tests
 				standin_add_device(303, 48000, new[] { 48000d }, 1, imic);
 				selector.Select(chosen);
 				Assert.Equal(imic, standin_data_source(303));
+
+				// Another device with the same data source gets it too.
+				selector.Select(new CoreAudioDevice(EAudioDeviceType.EAudioDeviceType_Input, 304) { dataSourceID = line });
+				Assert.Equal(304u, selector.Device);
+				Assert.Equal(line, standin_data_source(304));
 
 				selector.Select(null);
 				Assert.Equal(301u, selector.Device);
