@@ -35,9 +35,9 @@ namespace EvtaZa.Audio.Tests
 		private static readonly WaveFormat Format = new WaveFormat(16000, 16, 1);
 
 		[Theory]
-		[InlineData(101u, 1)]
-		[InlineData(102u, 2)]
-		public void CaptureSwitchesTheDeviceRateAndDeliversTheToneInPackets(uint device, int channels)
+		[InlineData(101u, 1, 10)]
+		[InlineData(102u, 2, -10)]
+		public void CaptureSwitchesTheDeviceRateAndDeliversTheToneInPackets(uint device, int channels, int minimumSkew)
 		{
 			standin_add_device(device, 8000, new[] { 8000d, 48000d }, 2, CoreAudioCommon.FOURCC("imic"));
 			var format = new WaveFormat(16000, 16, channels);
@@ -65,8 +65,9 @@ namespace EvtaZa.Audio.Tests
 				Assert.InRange(Tone.Frequency(joined.Skip(c * 2).ToArray(), joined.Length - c * 2, format), 990, 1010);
 			}
 			Assert.Equal(1, started);
-			// Four 10 ms device cycles fill the first packet; 30 ms are taken off.
-			Assert.InRange(skew, 10, 2000);
+			// A 1280-byte packet holds 40 ms of mono or 20 ms of stereo: four or two 10 ms device
+			// cycles fill the first one, and 30 ms are taken off.
+			Assert.InRange(skew, minimumSkew, 2000);
 		}
 
 		[Fact]

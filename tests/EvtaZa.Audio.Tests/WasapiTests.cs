@@ -39,13 +39,16 @@ namespace EvtaZa.Audio.Tests
 		{
 			var player = new WasapiOutEx(Info(m_speakers), 20);
 			var stops = new List<SoundStoppedEventArgs>();
-			player.PlaybackStopped += (s, e) => stops.Add(e);
+			var stopped = new ManualResetEvent(false);
+			player.PlaybackStopped += (s, e) => { stops.Add(e); stopped.Set(); };
 			player.InitializePlayback(new Tone(m_voice, 1000));
 			player.Play();
 			Thread.Sleep(300);
 			player.Stop();
 
 			Assert.Equal(PlaybackState.Stopped, player.PlaybackState);
+			// PlaybackStopped is raised on the playback thread and may come just after Stop returns.
+			Assert.True(stopped.WaitOne(5000));
 			Assert.Null(Assert.Single(stops).Exception);
 			var mix = m_speakers.MixFormat;
 			byte[] played = m_speakers.Rendered.ToArray();
