@@ -90,7 +90,7 @@ namespace EvtaZa.CoreAudio.Capture
 			WaveFormatExtensible closestMatch;
 			if (!AudioClient.IsFormatSupported(WaveFormat, out closestMatch))
 			{
-				WaveFormat = (WaveFormat)closestMatch ?? AudioClient.GetMixFormat();
+				WaveFormat = closestMatch ?? AudioClient.GetMixFormat();
 				if (!AudioClient.IsFormatSupported(WaveFormat))
 				{
 					throw new NotSupportedException("Can't find a supported format to use");
@@ -98,10 +98,10 @@ namespace EvtaZa.CoreAudio.Capture
 				Logger.Warn("The requested capture format is NOT supported by the device, using: " + WaveFormat.ToLabel());
 			}
 			// The buffer holds two latency periods; the duration is in 100 ns units.
-			int num = AudioClient.Initialize(AUDCLNT_SHAREMODE.SHARED, 262144u, (ulong)desiredLatency * 20000uL, 0uL, WaveFormat, Guid.Empty);
-			if (num != 0)
+			int result = AudioClient.Initialize(AUDCLNT_SHAREMODE.SHARED, 262144u, (ulong)desiredLatency * 20000uL, 0uL, WaveFormat, Guid.Empty);
+			if (result != 0)
 			{
-				throw new Exception("Audio client failed to initialize! Error Code: " + num);
+				throw new Exception("Audio client failed to initialize! Error Code: " + result);
 			}
 			frameEventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
 			AudioClient.SetEventHandleEx(frameEventWaitHandle.SafeWaitHandle.DangerousGetHandle());

@@ -59,8 +59,8 @@ namespace EvtaZa.CoreAudio.Render
 			AudioDevice = device;
 			desiredLatency = latency;
 			AudioClient = device.AudioClient;
-			deviceVolumeState = new VolumeStateTracker((Func<IVolumeController>)(() => DeviceVolume));
-			sessionVolumeState = new VolumeStateTracker((Func<IVolumeController>)(() => SessionVolume));
+			deviceVolumeState = new VolumeStateTracker(() => DeviceVolume);
+			sessionVolumeState = new VolumeStateTracker(() => SessionVolume);
 		}
 		public event EventHandler<SoundStoppedEventArgs> PlaybackStopped;
 		public int DeviceLatencyMilliseconds { get; private set; }
@@ -212,12 +212,11 @@ namespace EvtaZa.CoreAudio.Render
 				// flag.
 				if (playbackState == PlaybackState.Stopped)
 				{
-					CoreRenderManager coreRenderManager = this;
-					Thread thread = new Thread(new ThreadStart(PlaybackThread));
+					Thread thread = new Thread(PlaybackThread);
 					thread.IsBackground = true;
 					thread.Priority = ThreadPriority.Highest;
 					thread.Name = "CoreRenderManager";
-					coreRenderManager.playbackThread = thread;
+					playbackThread = thread;
 					// The state is set before the thread starts so its loop condition holds on
 					// entry.
 					playbackState = PlaybackState.Playing;
@@ -280,15 +279,15 @@ namespace EvtaZa.CoreAudio.Render
 					WaveFormat waveFormat = AudioClient.GetMixFormatEx();
 					if (!AudioClient.IsFormatSupported(waveFormat))
 					{
-						WaveFormatExtensible[] array = new WaveFormatExtensible[3]
+						WaveFormatExtensible[] fallbackFormats = new WaveFormatExtensible[]
 						{
 							new WaveFormatExtensible(outputFormat.SampleRate, 32, outputFormat.Channels),
 							new WaveFormatExtensible(outputFormat.SampleRate, 24, outputFormat.Channels),
 							new WaveFormatExtensible(outputFormat.SampleRate, 16, outputFormat.Channels)
 						};
-						foreach (WaveFormatExtensible waveFormat2 in array)
+						foreach (WaveFormatExtensible candidate in fallbackFormats)
 						{
-							waveFormat = waveFormat2;
+							waveFormat = candidate;
 							if (AudioClient.IsFormatSupported(waveFormat))
 							{
 								break;
@@ -310,31 +309,31 @@ namespace EvtaZa.CoreAudio.Render
 				{
 					outputFormat = closestMatch;
 				}
-				Logger.Warn("The requested playback format is NOT supported by the device, but replacement format has been determined: " + WaveFormatExtensions.ToLabel(outputFormat));
+				Logger.Warn("The requested playback format is NOT supported by the device, but replacement format has been determined: " + outputFormat.ToLabel());
 			}
 			else
 			{
 				Logger.Debug("The requested playback format is supported by the device.");
 			}
 			sourceProvider = waveProvider;
-			Logger.Debug("Initializing audio client with the following format: " + WaveFormatExtensions.ToLabel(outputFormat));
-			int num = AudioClient.Initialize(AUDCLNT_SHAREMODE.SHARED, 262144u, 0uL, 0uL, outputFormat, Guid.Empty);
+			Logger.Debug("Initializing audio client with the following format: " + outputFormat.ToLabel());
+			int result = AudioClient.Initialize(AUDCLNT_SHAREMODE.SHARED, 262144u, 0uL, 0uL, outputFormat, Guid.Empty);
 			// A nonzero HRESULT from Initialize throws.
-			if (num != 0)
+			if (result != 0)
 			{
-				throw new Exception("Audio client failed to initialize! Error Code: " + num);
+				throw new Exception("Audio client failed to initialize! Error Code: " + result);
 			}
 			// Auto-reset, so each device signal wakes one wait. It is registered after Initialize,
 			// as WASAPI requires.
 			frameEventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
 			AudioClient.SetEventHandle(frameEventWaitHandle.SafeWaitHandle.DangerousGetHandle());
 			Logger.Debug("Audio client has initialized successfully! Determining stream latency...");
-			ulong num2 = 0uL;
+			ulong streamLatency = 0uL;
 			try
 			{
-				num2 = AudioClient.GetStreamLatencyEx();
+				streamLatency = AudioClient.GetStreamLatencyEx();
 				// Stream latency comes in 100 ns units: 300000 / 10000 = 30 ms.
-				DeviceLatencyMilliseconds = (int)(num2 / 10000);
+				DeviceLatencyMilliseconds = (int)(streamLatency / 10000);
 			}
 			catch (Exception e)
 			{
@@ -348,7 +347,7 @@ namespace EvtaZa.CoreAudio.Render
 				Logger.Warn("Device is unable to achieve the desired latency. The native latency will be used instead.", new
 				{
 					DesiredLatencyInMs = desiredLatency,
-					NativeLatency = num2,
+					NativeLatency = streamLatency,
 					NativeLatencyInMs = DeviceLatencyMilliseconds
 				});
 				LatencyMilliseconds = DeviceLatencyMilliseconds;

@@ -27,11 +27,11 @@ namespace EvtaZa.CoreAudio.Render
 			sourceProvider = waveProvider;
 			// Bytes per latency window. 176400 B/s / 1000 = 176, times 30 ms gives 5280. The
 			// division truncates first.
-			int num = sourceProvider.WaveFormat.AverageBytesPerSecond / 1000 * latency;
-			WaveFormat waveFormat = AudioDevice.AudioClient.GetMixFormat();
-			resampler = new MFResampler(sourceProvider, waveFormat, num);
-			Logger.Debug("Native Format " + WaveFormatExtensions.ToLabel(waveFormat));
-			Logger.Debug("Converted Format " + WaveFormatExtensions.ToLabel(sourceProvider.WaveFormat));
+			int bufferBytes = sourceProvider.WaveFormat.AverageBytesPerSecond / 1000 * latency;
+			WaveFormat mixFormat = AudioDevice.AudioClient.GetMixFormat();
+			resampler = new MFResampler(sourceProvider, mixFormat, bufferBytes);
+			Logger.Debug("Native Format " + mixFormat.ToLabel());
+			Logger.Debug("Converted Format " + sourceProvider.WaveFormat.ToLabel());
 			// The base class negotiates against the resampler's output, not the raw source.
 			base.InitializePlayback(resampler);
 		}

@@ -19,21 +19,21 @@ namespace EvtaZa.CoreAudio.Sessions
 
         public CoreSessionControl GetAudioSessionControl(Guid sessionId = default(Guid),uint streamFlags = 0)
         {
-            CoreAudio.Interfaces.IAudioSessionControl _parent = null;
+            CoreAudio.Interfaces.IAudioSessionControl sessionControl;
             // A failing HRESULT throws here, so no wrapper is built after a failure.
-            Marshal.ThrowExceptionForHR(m_AudioSessionManager.GetAudioSessionControl(sessionId,streamFlags, out _parent));
-            return new CoreSessionControl(_parent);
+            Marshal.ThrowExceptionForHR(m_AudioSessionManager.GetAudioSessionControl(sessionId,streamFlags, out sessionControl));
+            return new CoreSessionControl(sessionControl);
         }
 
 
         public CoreSimpleVolume GetSimpleAudioVolume(Guid sessionId = default(Guid),
                                                  uint streamFlags = 0)
         {
-            CoreAudio.Interfaces.ISimpleAudioVolume _parent = null;
+            CoreAudio.Interfaces.ISimpleAudioVolume simpleVolume;
             Marshal.ThrowExceptionForHR(m_AudioSessionManager.GetSimpleAudioVolume(sessionId,
                                                            streamFlags,
-                                                           out _parent));
-            return new CoreSimpleVolume(_parent);
+                                                           out simpleVolume));
+            return new CoreSimpleVolume(simpleVolume);
         }
 
         #region IDisposable Members
