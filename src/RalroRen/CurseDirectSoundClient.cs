@@ -48,7 +48,7 @@ namespace EvtaZa.RalroRen
                 m_pollingTimer = new Timer( pollingInterval );
                 // AutoReset is off, so the handler restarts the timer itself and polls never overlap.
                 m_pollingTimer.AutoReset = false;
-                m_pollingTimer.Elapsed += ( d, o ) =>
+                m_pollingTimer.Elapsed += ( sender, e ) =>
                 {
                     m_pollingTimer.Stop();
                     try

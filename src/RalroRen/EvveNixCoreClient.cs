@@ -21,12 +21,9 @@ namespace EvtaZa.RalroRen
         private Common.Structures.WaveFormat m_waveFormat;
         private BufferedWaveProvider m_waveBuffer;
         private MFResampler m_resampler;
-        private int m_sourceBytesPerMs;
-        private int m_resampleBytesPerMs;
+        private int m_sourceBytesPerPeriod;
+        private int m_resampleBytesPerPeriod;
         private byte[] m_resampleBuffer;
-
-        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        private int _LatencyMilliseconds;
 
         public event EventHandler<CaptureStartedEventArgs> CaptureStarted;
         public event EventHandler<WaveInEventArgs> DataAvailable;
@@ -68,11 +65,7 @@ namespace EvtaZa.RalroRen
         /// <summary>
         /// Target latency of device in milliseconds, may not always by accurate.
         /// </summary>
-        public Int32 LatencyMilliseconds
-        {
-            get { return _LatencyMilliseconds; }
-            private set { _LatencyMilliseconds = value; }
-        }
+        public Int32 LatencyMilliseconds { get; private set; }
 
         /// <summary>
         /// Initialize the capture environment.
@@ -99,18 +92,17 @@ namespace EvtaZa.RalroRen
             // Buffered bytes stay in the device format until the resampler reads them.
             m_waveBuffer = new BufferedWaveProvider(m_deviceInitializer.WaveFormat, 5) { DiscardOnBufferOverflow = true };
 
-            // Despite the field names, both values are the bytes in one latency period, not per
-            // millisecond. The division by 1000 truncates before the multiply: 2 channels at 48000
-            // Hz and 16 bits give 192 bytes per ms, so 3840 bytes at 20 ms.
-            m_sourceBytesPerMs = (m_sourceFormat.Channels * m_sourceFormat.SampleRate * (m_sourceFormat.BitsPerSample / 8)) / 1000 * latencyMilliseconds;
-            m_resampleBytesPerMs = (m_waveFormat.Channels * m_waveFormat.SampleRate * (m_waveFormat.BitsPerSample / 8)) / 1000 * latencyMilliseconds;
+            // The bytes in one latency period. The division by 1000 truncates before the multiply:
+            // 2 channels at 48000 Hz and 16 bits give 192 bytes per ms, so 3840 bytes at 20 ms.
+            m_sourceBytesPerPeriod = (m_sourceFormat.Channels * m_sourceFormat.SampleRate * (m_sourceFormat.BitsPerSample / 8)) / 1000 * latencyMilliseconds;
+            m_resampleBytesPerPeriod = (m_waveFormat.Channels * m_waveFormat.SampleRate * (m_waveFormat.BitsPerSample / 8)) / 1000 * latencyMilliseconds;
 
             Logger.Debug("Native Format " + m_sourceFormat.ToLabel());
             Logger.Debug("Converted Format " + m_waveFormat.ToLabel());
 
             // The third argument is one latency period of output bytes, taken from
             // AverageBytesPerSecond.
-            m_resampler = new MFResampler(m_waveBuffer, m_waveFormat, (Int32)((m_waveFormat.AverageBytesPerSecond / 1000) * latencyMilliseconds));
+            m_resampler = new MFResampler(m_waveBuffer, m_waveFormat, m_waveFormat.AverageBytesPerSecond / 1000 * latencyMilliseconds);
 
             // Holds one second of audio in the output format.
             m_resampleBuffer = new byte[m_waveFormat.AverageBytesPerSecond];
@@ -126,8 +118,8 @@ namespace EvtaZa.RalroRen
 
             // Only whole latency periods are converted, and any partial period stays buffered for
             // the next callback. With 10000 buffered bytes and 3840-byte periods, two periods are
-            // read, so twice m_resampleBytesPerMs.
-            var byteCount = m_resampler.Read(m_resampleBuffer, 0, (m_waveBuffer.BufferedBytes / m_sourceBytesPerMs) * m_resampleBytesPerMs);
+            // read, so twice m_resampleBytesPerPeriod.
+            var byteCount = m_resampler.Read(m_resampleBuffer, 0, (m_waveBuffer.BufferedBytes / m_sourceBytesPerPeriod) * m_resampleBytesPerPeriod);
 
             // fire the captured raw data event
             if (DataAvailable != null && byteCount > 0)

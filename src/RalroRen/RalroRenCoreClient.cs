@@ -251,8 +251,7 @@ namespace EvtaZa.RalroRen
             int count;
             // No flow is given for the eAll query, so each device's flow is read from the device
             // itself.
-            var devices = CreateDeviceInfos(_deviceClient.GetDevices(EDataFlow.eAll, Constants.DEVICE_STATE_ALL, out count), count);
-            return devices;
+            return CreateDeviceInfos(_deviceClient.GetDevices(EDataFlow.eAll, Constants.DEVICE_STATE_ALL, out count), count);
         }
 
         /// <summary>
@@ -402,8 +401,7 @@ namespace EvtaZa.RalroRen
             device.Initialize(deviceInfo.DeviceID);
 
             var endpointVolume = new EndpointVolumeController(device.AudioEndpointVolume, true);
-            var controller = new OwnedVolumeController(device, endpointVolume);
-            return controller;
+            return new OwnedVolumeController(device, endpointVolume);
         }
 
         /// <summary>
@@ -418,8 +416,7 @@ namespace EvtaZa.RalroRen
 
             //session volume
             var audioVolume = new SessionVolumeController(device.SessionManager.GetSimpleAudioVolume(Guid.Empty, 0), true);
-            var controller = new OwnedVolumeController(device, audioVolume);
-            return controller;
+            return new OwnedVolumeController(device, audioVolume);
         }
 
         /// <summary>
@@ -565,16 +562,16 @@ namespace EvtaZa.RalroRen
 		/// <summary>
 		/// Returns a device kind from the string (title of device).
 		/// </summary>
-		/// <param name="deviceVal">The device val.</param>
+		/// <param name="title">The device title.</param>
 		/// <returns>A DeviceKind corresponding to the device type.</returns>
-		private static DeviceKind GetDeviceKindFromTitle(string deviceVal)
+		private static DeviceKind GetDeviceKindFromTitle(string title)
 		{
-			DeviceKind val;
+			DeviceKind kind;
 			// A null or empty title gives no words and ends as DeviceKind.Unknown.
-			var splitStrings = !string.IsNullOrEmpty(deviceVal) ? deviceVal.Split(' ') : new string[0];
-			deviceVal = splitStrings.Length <= 0 ? string.Empty : splitStrings[0];
+			var splitStrings = !string.IsNullOrEmpty(title) ? title.Split(' ') : new string[0];
+			title = splitStrings.Length <= 0 ? string.Empty : splitStrings[0];
 
-			return Enum.TryParse(deviceVal, out val) ? val : DeviceKind.Unknown;
+			return Enum.TryParse(title, out kind) ? kind : DeviceKind.Unknown;
 		}
 
 		/// <summary>

@@ -48,7 +48,7 @@ namespace EvtaZa.RalroRen
                 // AutoReset is off, so the handler restarts the timer itself. Polls never overlap,
                 // and each 3000 ms wait (for example) counts from the end of the previous poll.
                 m_pollingTimer.AutoReset = false;
-                m_pollingTimer.Elapsed += ( d, o ) =>
+                m_pollingTimer.Elapsed += ( sender, e ) =>
                 {
                     m_pollingTimer.Stop();
                     try
