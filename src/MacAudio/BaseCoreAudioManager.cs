@@ -217,7 +217,7 @@ namespace EvtaZa.MacAudio
 			AudioObjectPropertyAddress Address;
 			Address.mSelector = _coreAudioDeviceTypeID;
 			Address.mScope = CoreAudioCommon.kAudioObjectPropertyScopeGlobal;
-			Address.mElement = 0;
+			Address.mElement = CoreAudioCommon.kAudioObjectPropertyElementMaster;
 
 			// The address is copied to unmanaged memory because the call takes a pointer; it is
 			// freed in finally.

@@ -268,18 +268,18 @@ namespace EvtaZa.MacAudio
         /// </summary>
         public void SetSampleRate()
         {
-            var currentSampleRate = _audioUnit.GetAudioFormat(AudioUnitScopeType.Input, 1).SampleRate;
+            var currentSampleRate = _audioUnit.GetAudioFormat(AudioUnitScopeType.Input, InputBus).SampleRate;
 
             if (currentSampleRate < 44100f && currentSampleRate != _format.SampleRate)
             {
                 UpdateInputDeviceSampleRate();
                 // The rate is read again because the change may fail or settle on a fallback rate.
-                currentSampleRate = _audioUnit.GetAudioFormat(AudioUnitScopeType.Input, 1).SampleRate;
+                currentSampleRate = _audioUnit.GetAudioFormat(AudioUnitScopeType.Input, InputBus).SampleRate;
             }
 
             var audioStreamFormat = _audioStreamFormat;
             audioStreamFormat.SampleRate = currentSampleRate;
-            _audioUnit.SetAudioFormat(audioStreamFormat, AudioUnitScopeType.Output, 1);
+            _audioUnit.SetAudioFormat(audioStreamFormat, AudioUnitScopeType.Output, InputBus);
 
             ResetConverter();
         }
@@ -297,7 +297,7 @@ namespace EvtaZa.MacAudio
 
             try
             {
-                UInt32 inputDeviceID = _audioUnit.GetCurrentDevice(AudioUnitScopeType.Input, 1);
+                UInt32 inputDeviceID = _audioUnit.GetCurrentDevice(AudioUnitScopeType.Input, InputBus);
                 AudioObjectPropertyAddress pAddress;
                 pAddress.mSelector = AudioDevice.kAudioDevicePropertyNominalSampleRate;
                 pAddress.mScope = CoreAudioCommon.kAudioObjectPropertyScopeInput;
@@ -334,28 +334,28 @@ namespace EvtaZa.MacAudio
 
                         if (err != AudioUnitStatus.NoError)
                         {
-                            Logger.Warn("Setting audio input device sample rate to 48kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)(int)err));
+                            Logger.Warn("Setting audio input device sample rate to 48kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)err));
 
                             value = 44100;
                             err = AudioObjectSetPropertyData(inputDeviceID, mAddress, 0, IntPtr.Zero, propsize, ref value);
 
                             if (err != AudioUnitStatus.NoError)
                             {
-                                Logger.Warn("Setting audio input device sample rate to 44.1kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)(int)err));
+                                Logger.Warn("Setting audio input device sample rate to 44.1kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)err));
 
                                 value = _format.SampleRate;
                                 err = AudioObjectSetPropertyData(inputDeviceID, mAddress, 0, IntPtr.Zero, propsize, ref value);
 
                                 if (err != AudioUnitStatus.NoError)
                                 {
-                                    Logger.Warn("Setting audio input device sample rate to 16kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)(int)err));
+                                    Logger.Warn("Setting audio input device sample rate to 16kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)err));
 
                                     value = 96000;
                                     err = AudioObjectSetPropertyData(inputDeviceID, mAddress, 0, IntPtr.Zero, propsize, ref value);
 
                                     if (err != AudioUnitStatus.NoError)
                                     {
-                                        Logger.Warn("Setting audio input device sample rate to 96kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)(int)err));
+                                        Logger.Warn("Setting audio input device sample rate to 96kHz returned an error: " + CoreAudioCommon.ToFOURCC((uint)err));
                                         Logger.Error("Could not set the audio input device to a valid sample rate! Current sample rate is: " + originalSampleRate);
                                     }
                                 }
@@ -410,7 +410,7 @@ namespace EvtaZa.MacAudio
 
                             if (err != AudioUnitStatus.NoError)
                             {
-                                Logger.Warn("Resetting original audio input device sample rate returned an error: " + CoreAudioCommon.ToFOURCC((uint)(int)err));
+                                Logger.Warn("Resetting original audio input device sample rate returned an error: " + CoreAudioCommon.ToFOURCC((uint)err));
                             }
                             else
                             {
@@ -435,19 +435,19 @@ namespace EvtaZa.MacAudio
         [DllImport(Constants.AudioToolboxLibrary)]
         static extern AudioConverterError AudioConverterSetProperty(IntPtr inAudioConverter, uint inPropertyID, int inPropertyDataSize, ref uint inPropertyData);
 
-        private void AudioConverterSetProperty(AudioConverter d, uint o, uint s)
+        private void AudioConverterSetProperty(AudioConverter converter, uint propertyId, uint value)
         {
             // Depends on the binding keeping a non-public field named "handle". If the name
-            // changes, p is null and the call throws.
-            FieldInfo p = typeof(AudioConverter).GetField("handle", BindingFlags.NonPublic | BindingFlags.Instance);
-            IntPtr handle = (IntPtr)p.GetValue(d);
+            // changes, handleField is null and the call throws.
+            FieldInfo handleField = typeof(AudioConverter).GetField("handle", BindingFlags.NonPublic | BindingFlags.Instance);
+            IntPtr handle = (IntPtr)handleField.GetValue(converter);
 
             // 4 is the byte size of the uint property value.
-            AudioConverterError errorCode = AudioConverterSetProperty(handle, o, 4, ref s);
+            AudioConverterError errorCode = AudioConverterSetProperty(handle, propertyId, 4, ref value);
 
             if (errorCode != AudioConverterError.None)
             {
-                Logger.Error("Error: " + errorCode + ". Could not set AudioConverter property " + CoreAudioCommon.ToFOURCC(o));
+                Logger.Error("Error: " + errorCode + ". Could not set AudioConverter property " + CoreAudioCommon.ToFOURCC(propertyId));
             }
         }
 
@@ -461,10 +461,10 @@ namespace EvtaZa.MacAudio
             {
                 var currentInputStreamDescription = _inputAudioConverter.CurrentInputStreamDescription;
 
-                if (currentInputStreamDescription.SampleRate != _audioUnit.GetAudioFormat(AudioUnitScopeType.Output, 1).SampleRate)
+                if (currentInputStreamDescription.SampleRate != _audioUnit.GetAudioFormat(AudioUnitScopeType.Output, InputBus).SampleRate)
                 {
                     _inputAudioConverter.Dispose();
-                    _inputAudioConverter = AudioConverter.Create(_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, 1), _audioStreamFormat);
+                    _inputAudioConverter = AudioConverter.Create(_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, InputBus), _audioStreamFormat);
                     _inputAudioConverter.InputData += new AudioConverterComplexInputData(AudioConverterProvideComplexData);
                     SetDownsamplingQualityOnAudioConverter();
 
@@ -512,7 +512,7 @@ namespace EvtaZa.MacAudio
                 {
                     // For example, a 48000 Hz device with a 16000 Hz target needs 1280 * 3 = 3840
                     // bytes buffered.
-                    var downsampledCaptureBufferThreshold = _downsampledOutputPacketSizeBytes * (_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, 1).SampleRate / (Double)_audioStreamFormat.SampleRate);
+                    var downsampledCaptureBufferThreshold = _downsampledOutputPacketSizeBytes * (_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, InputBus).SampleRate / _audioStreamFormat.SampleRate);
                     if (_captureBuffer.Count >= downsampledCaptureBufferThreshold)
                     {
                         ConvertAndReturnData();
@@ -562,9 +562,9 @@ namespace EvtaZa.MacAudio
         private AudioConverterError AudioConverterProvideComplexData(ref int numberDataPackets, AudioBuffers data, ref AudioStreamPacketDescription[] dataPacketDescription)
         {
             //Make sure we don't have a buffer underrun below first.
-            if (numberDataPackets < _downsampledOutputPacketSizeBytes * (_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, 1).SampleRate / (Double)_audioStreamFormat.SampleRate))
+            if (numberDataPackets < _downsampledOutputPacketSizeBytes * (_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, InputBus).SampleRate / _audioStreamFormat.SampleRate))
             {
-                numberDataPackets = (Int32)(_downsampledOutputPacketSizeBytes * (_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, 1).SampleRate / (Double)_audioStreamFormat.SampleRate));
+                numberDataPackets = (Int32)(_downsampledOutputPacketSizeBytes * (_audioUnit.GetAudioFormat(AudioUnitScopeType.Output, InputBus).SampleRate / _audioStreamFormat.SampleRate));
             }
 
             // If less than that is buffered, the converter receives an empty buffer and

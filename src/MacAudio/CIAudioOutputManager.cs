@@ -105,9 +105,9 @@ namespace EvtaZa.MacAudio
         /// </summary>
         public AudioUnitStatus AudioUnitOutputRender(AudioUnitRenderActionFlags actionFlags, AudioTimeStamp timeStamp, uint busNumber, uint numberFrames, AudioBuffers data)
         {
-            if (busNumber == 0 && data.Count > 0)
+            if (busNumber == OutputBus && data.Count > 0)
             {
-                Fill((UInt32)numberFrames, data[0]);
+                Fill(numberFrames, data[0]);
             }
 
             return AudioUnitStatus.NoError;
@@ -156,7 +156,7 @@ namespace EvtaZa.MacAudio
             
             var buf = new byte[read];
 
-            var actualReadFromWaveProvider = Read(buf, 0, read);
+            Read(buf, 0, read);
 
             // The whole array is copied, and any part Read did not fill is still zero, so a
             // shortfall plays as silence.

@@ -162,18 +162,12 @@ namespace EvtaZa.MacAudio
 
 		public static CoreAudioDevice DefaultInputDevice()
 		{
-			CoreAudioDevice retDeviceInfo = null;
-			retDeviceInfo = CoreAudioDeviceManager.Instance.DefaultInputDevice;
-
-			return retDeviceInfo;
+			return CoreAudioDeviceManager.Instance.DefaultInputDevice;
 		}
 
 		public static CoreAudioDevice DefaultOutputDevice()
 		{
-			CoreAudioDevice retDeviceInfo = new CoreAudioDevice();
-			retDeviceInfo = CoreAudioDeviceManager.Instance.DefaultOutputDevice;
-
-			return retDeviceInfo;
+			return CoreAudioDeviceManager.Instance.DefaultOutputDevice;
 		}
 
 		/// <summary>
@@ -181,9 +175,7 @@ namespace EvtaZa.MacAudio
 		/// </summary>
 		public static CoreAudioDevice SystemOutputDevice()
 		{
-			CoreAudioDevice retDeviceInfo = new CoreAudioDevice();
-
-			return retDeviceInfo;
+			return new CoreAudioDevice();
 		}
 
 		/// <summary>
